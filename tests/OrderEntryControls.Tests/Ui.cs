@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Forms;
-using OrderEntryControls;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
