@@ -58,13 +58,11 @@ namespace OrderEntryControls
         public event OnClearOrder ClearOrder;
 
         /// <summary>
-        /// Feeds the drop-downs and the quantity step from the settings, and gives their Default
-        /// values to whatever the spread leaves empty.
+        /// Feeds the drop-downs and the quantity step from the settings.
         /// </summary>
         public void BindOrderSettings()
         {
             var settings = Model.OrderSettings;
-            var spread = Model.Spread;
             _showing = true;
             orderTypeComboBox.DataSource = settings.OrderTypes;
             routeComboBox.DataSource = settings.Routes;
@@ -72,6 +70,16 @@ namespace OrderEntryControls
             accountComboBox.DataSource = settings.Accounts;
             quantityEditor.Increment = settings.QuantityIncrement;
             _showing = false;
+            GiveDefaults();
+        }
+
+        /// <summary>
+        /// Gives the settings' Default values to whatever the spread leaves empty, then shows it.
+        /// </summary>
+        private void GiveDefaults()
+        {
+            var settings = Model.OrderSettings;
+            var spread = Model.Spread;
             if (string.IsNullOrEmpty(spread.Type))
                 spread.Type = settings.DefaultOrderType;
             if (string.IsNullOrEmpty(spread.Route))
@@ -87,9 +95,9 @@ namespace OrderEntryControls
 
         public void BindUnderlyingSymbol()
         {
-            Model.Underlying.PropertyChanged -= ShowModel;
-            Model.Underlying.PropertyChanged += ShowModel;
-            ShowModel(this, null);
+            Model.Underlying.PropertyChanged -= ShowUnderlying;
+            Model.Underlying.PropertyChanged += ShowUnderlying;
+            ShowUnderlying(this, null);
         }
 
         public void BindSpreadInfo()
@@ -102,7 +110,7 @@ namespace OrderEntryControls
             Model.GeneratedInfo.PropertyChanged += ShowModel;
             Model.Validation.PropertyChanged -= ShowModel;
             Model.Validation.PropertyChanged += ShowModel;
-            BindOrderSettings();
+            GiveDefaults();
         }
 
         public void SetBackgroundColor(Color col1, Color col2)
@@ -142,8 +150,13 @@ namespace OrderEntryControls
             return Math.Min(editor.Maximum, Math.Max(editor.Minimum, (decimal)value));
         }
 
+        private void ShowUnderlying(object sender, PropertyChangedEventArgs e)
+        {
+            underlyingLabel.Text = Model.Underlying.Name + " " + Model.Underlying.Last.ToString("F2");
+        }
+
         /// <summary>
-        /// Copies the spread, its generated data and validation, and the underlying into the bar.
+        /// Copies the spread, its generated data and validation into the bar.
         /// </summary>
         private void ShowModel(object sender, PropertyChangedEventArgs e)
         {
@@ -161,7 +174,6 @@ namespace OrderEntryControls
             titleLabel.Text = info.BarTitle;
             debitCreditLabel.Text = info.OrderCreditOrDebit;
             quoteLabel.Text = string.Format("Bid {0:F2}  Ask {1:F2}  Mid {2:F2}", spread.Bid, spread.Ask, spread.Mid);
-            underlyingLabel.Text = Model.Underlying.Name + " " + Model.Underlying.Last.ToString("F2");
             moveLabel.Text = spread.UnderlyingMoveRequired.ToString("F2");
             moveLabel.ImageIndex = spread.UnderlyingMoveImageIndex;
             _showing = false;
