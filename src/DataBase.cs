@@ -336,6 +336,7 @@ namespace OrderEntryControls
             {
                 // A change to any of these lists makes the control rebind all order settings.
                 case "Accounts":
+                case "OrderTypes":
                 case "Routes":
                 case "Durations":
                 case "QuantityIncrement":

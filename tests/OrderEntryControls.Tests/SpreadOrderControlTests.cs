@@ -106,6 +106,8 @@ namespace OrderEntryControls.Tests
             Assert.Equal(3, _bar.accountComboBox.Items.Count);
             Assert.Equal("SIM2", _bar.accountComboBox.SelectedItem);
             Assert.Equal(5m, _bar.quantityEditor.Increment);
+            _model.OrderSettings.OrderTypes = new BindingList<string> {"Market", "Limit"};
+            Assert.Equal(2, _bar.orderTypeComboBox.Items.Count);
         }
 
         [Fact]
