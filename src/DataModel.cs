@@ -187,7 +187,7 @@ namespace OrderEntryControls
         case "Name":
           // Only the first word is mapped, e.g. "BUY 5 XYZ" becomes "Buy to Open 5 XYZ"; other
           // first words stay as they are.
-          var ms = Spread.Name.Split(' ');
+          var ms = (Spread.Name ?? "").Split(' ');
 
           // Split always returns at least one element, so this guard never returns.
           if (ms.Length < 1)
@@ -229,7 +229,7 @@ namespace OrderEntryControls
             _spread.Legs[0].Quantity = _spread.Quantity;
 
             //make sure spread name is a single leg order
-            var parts = _spread.Name.Split(' ');
+            var parts = (_spread.Name ?? "").Split(' ');
             // Assumes a name shaped "ACTION QTY ..." and rewrites the second word, e.g. "BUY 5
             // XYZ" at quantity 10 becomes "BUY 10 XYZ"; setting Name raises "Name" again and
             // refreshes the title.

@@ -182,6 +182,11 @@ namespace OrderEntryControls.Tests
             Assert.Equal(10, spread.Legs[0].Quantity);
             Assert.Equal("BUY 10 XYZ Jan 100 Put", spread.Name);
             Assert.Equal("Order Bar:  Buy to Open 10 XYZ Jan 100 Put", _bar.titleLabel.Text);
+
+            spread = Assign(null, "Limit", 2, "Buy");
+            _bar.quantityEditor.Value = 4;
+            Assert.Equal(4, spread.Legs[0].Quantity);
+            Assert.Equal("Order Bar", _bar.titleLabel.Text);
         }
 
         [Fact]
