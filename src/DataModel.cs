@@ -489,7 +489,7 @@ namespace OrderEntryControls
     private double _ask;
     private double _mid;
     private double _underlyingMoveRequired;
-    private int _underlyingMoveImageIndex;
+    private int _underlyingMoveImageIndex = 2;
     private double _bigPoint;
     private double _limitPrice;
     private double _stopPrice;

@@ -244,6 +244,7 @@ namespace OrderEntryControls.Tests
         public void UnderlyingQuotesAreShownOnTheBarsThread()
         {
             var spread = AssignCondor();
+            Assert.Equal(2, _bar.moveLabel.ImageIndex);
             _model.Underlying.Last = 101.25;
             Assert.Equal("XYZ 101.25", _bar.underlyingLabel.Text);
 
