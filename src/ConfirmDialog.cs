@@ -32,6 +32,7 @@ namespace OrderEntryControls
         {
             int maxWidth = 0;
             Graphics g = CreateGraphics();
+            Font bold = new Font(Font, FontStyle.Bold);
             int padding = 0;
             TreeListNode node = parent;
             // Depth of parent, so padding is 0 for root rows, 1 for their children, and so on.
@@ -45,7 +46,7 @@ namespace OrderEntryControls
                 string text = r.Name;
                 if (!string.IsNullOrEmpty(r.Desc))
                     text += " : " + r.Desc;
-                SizeF size = g.MeasureString(text, new Font(Font, FontStyle.Bold));
+                SizeF size = g.MeasureString(text, bold);
                 // Each level adds 10 pixels of indent room. For example, a child row measuring 200
                 // wide at padding 1 needs 200 + 2 * 10 = 220.
                 maxWidth = System.Math.Max(maxWidth, (int)size.Width + (padding + 1) * 10);
@@ -60,6 +61,8 @@ namespace OrderEntryControls
                 }
 
             }
+            bold.Dispose();
+            g.Dispose();
             if (!inside)
             {
                 treeList1.ViewInfo.CalcColumnTotalWidth();

@@ -40,6 +40,8 @@ namespace OrderEntryControls
       get { return _spread; }
       set
       {
+        //for 2nd time bind
+        _spread.PropertyChanged -= SpreadPropertyChanged;
         _spread = value;
         // A single leg may not go below 0.01, while a multi-leg spread may be priced at zero.
         _generatedInfo.MinPrice = _spread.IsSingleLeg ? 0.01 : 0.0;
@@ -49,10 +51,8 @@ namespace OrderEntryControls
           _viewModel.BindSpreadData();
         }
 
-        //for 2nd time bind
-        _spread.PropertyChanged -= SpreadPropertyChanged;
-        // Removing first keeps the handler from being attached twice when the same spread is
-        // assigned again.
+        // Removing it from the old spread first keeps only the current spread driving the model,
+        // and keeps the handler from being attached twice when the same spread is assigned again.
         _spread.PropertyChanged += SpreadPropertyChanged;
         // Replays each derived property by hand, since the new spread raises no events for values
         // it already holds.
@@ -129,8 +129,10 @@ namespace OrderEntryControls
     {
       var dlg = new ConfirmDialog();
       dlg.SetData(GenerateConfirmMessgae, null, false);
+      var result = dlg.ShowDialog();
+      dlg.Dispose();
 
-      if (dlg.ShowDialog() != DialogResult.OK)
+      if (result != DialogResult.OK)
       {
         return;
       }
