@@ -444,8 +444,8 @@ namespace OrderEntryControls
       {
         if (_spread.IsSingleLeg && _spread.Legs.Count > 0)
         {
-          var temp = _spread.Quantity * EstimatedPrice * _spread.BigPoint;
-          return temp * (_spread.Legs[0].Action == "Buy" || _spread.Legs[0].Action == "Cover" ? 1 : -1);
+          return _spread.Quantity * EstimatedPrice * _spread.BigPoint *
+                 (_spread.Legs[0].Action == "Buy" || _spread.Legs[0].Action == "Cover" ? 1 : -1);
         }
         else
           return _spread.Quantity * EstimatedPrice * _spread.BigPoint;
@@ -579,9 +579,9 @@ namespace OrderEntryControls
         _underlyingMoveRequired = value;
 
         //set move image for UI
-        ((ISpreadInfo) this).UnderlyingMoveImageIndex = Math.Abs(_underlyingMoveRequired) < Double.Epsilon
-                                                          ? 2
-                                                          : (_underlyingMoveRequired < 0 ? 0 : 1);
+        UnderlyingMoveImageIndex = Math.Abs(_underlyingMoveRequired) < Double.Epsilon
+                                     ? 2
+                                     : (_underlyingMoveRequired < 0 ? 0 : 1);
 
         RaisePropertyChanged("UnderlyingMoveRequired");
       }
