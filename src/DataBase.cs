@@ -49,7 +49,7 @@ namespace OrderEntryControls
                     // The lambda calls OnPropertyChanged again rather than the handler itself. On
                     // the owning thread InvokeRequired is false, so the second pass raises the
                     // event.
-                    Synchronize.BeginInvoke(new System.Action<PropertyChangedEventArgs>((temp) => OnPropertyChanged(temp)),
+                    Synchronize.BeginInvoke(new System.Action<PropertyChangedEventArgs>((args) => OnPropertyChanged(args)),
                                             new object[] {e});
                     return;
                 }

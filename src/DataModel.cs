@@ -189,30 +189,30 @@ namespace OrderEntryControls
         case "Name":
           // Only the first word is mapped, e.g. "BUY 5 XYZ" becomes "Buy to Open 5 XYZ"; other
           // first words stay as they are.
-          var ms = (Spread.Name ?? "").Split(' ');
+          var words = (Spread.Name ?? "").Split(' ');
 
           // Split always returns at least one element, so this guard never returns.
-          if (ms.Length < 1)
+          if (words.Length < 1)
             return;
 
-          switch (ms[0])
+          switch (words[0])
           {
             case "BUY":
-              ms[0] = "Buy to Open";
+              words[0] = "Buy to Open";
               break;
             case "SELL":
-              ms[0] = "Sell to Close";
+              words[0] = "Sell to Close";
               break;
             case "SHORT":
-              ms[0] = "Sell to Open";
+              words[0] = "Sell to Open";
               break;
             case "COVER":
-              ms[0] = "Buy to Close";
+              words[0] = "Buy to Close";
               break;
           }
 
 
-          _generatedInfo.Name = string.Join(" ", ms);
+          _generatedInfo.Name = string.Join(" ", words);
 
 
           break;
